@@ -20,6 +20,7 @@ public enum buttonTypes
 {
 	Picture,
 	Else,
+	usual,
 }
 
 /// <summary>

@@ -198,7 +198,7 @@ public class Result : MonoBehaviour
 
         controller.ShowNavigationButtons(per >= pers[0]);
 
-        SoundManager.Instance.PlaySound(per >= pers[0] ? SoundType.Win : SoundType.Loose);
+        SoundManager.Instance.PlaySound(per >= pers[0] ? SoundType.Win : SoundType.Lose);
 
         // A perfect score gives one extra hint, only the first time per level, because the medal
         // flag is stored before any awaits.

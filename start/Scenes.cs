@@ -262,7 +262,7 @@ public static class Scenes
             part.tag = "pic";
             int[] tenths = Array.ConvertAll(parts[i].Split(' '), int.Parse);
             picture.pictures[i] = Sprite(part, fields[0] + (i + 1), new Color(tenths[0] / 10f, tenths[1] / 10f, tenths[2] / 10f));
-            part.AddComponent<BoxCollider2D>().size = new Vector2(width, 2.4f);
+            part.AddComponent<BoxCollider2D>().size = new Vector2(width, 2);
         }
         Engine.Prefab(level);
         return picture;

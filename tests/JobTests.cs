@@ -1,0 +1,145 @@
+using UnityEngine;
+using Xunit;
+
+// One test a job of ../shared/jobs.md, driven as the console player drives the game.
+public class JobTests
+{
+    [Fact]
+    public void Job01LaunchStartsSessionAndLogsFirstHourOnce()
+    {
+        string printed = Play.Boot().ToString();
+        Assert.Contains("analytics: session started", printed);
+        Assert.Contains("First open hour", printed);
+        Assert.Equal(0, Application.loadedLevel);
+
+        printed = Play.Boot("FirstTimeSent", 1, "Never", 1).ToString();
+        Engine.Run(0.1f);
+        Assert.DoesNotContain("First open hour", printed);
+        Assert.Equal(1, Application.loadedLevel);
+    }
+
+    [Fact]
+    public void Job02FirstScreenButtons()
+    {
+        var output = Play.Boot();
+        Engine.Tap("GoTo3D");
+        Assert.Equal(1, PlayerPrefs.GetInt("R3D"));
+        Assert.Contains("open market://details?id=com.Lantavo.RedTube3D", output.ToString());
+        Play.Taps("Never", "No");
+        Engine.Run(1);
+        Assert.Equal(1, Application.loadedLevel);
+        Assert.Equal(1, PlayerPrefs.GetInt("Never"));
+        Assert.Contains("analytics: FirstPushedButton / never", output.ToString());
+        Assert.DoesNotContain("FirstPushedButton / no", output.ToString());
+    }
+
+    [Fact]
+    public void Job03PlayOpensTheMap()
+    {
+        Play.Boot("Never", 1);
+        Engine.Run(0.5f);
+        Engine.Tap("Play");
+        Assert.Equal("Levels", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void Job09MapShowsLevelsStarsAndLocks()
+    {
+        Play.Boot("Never", 1, "FIRST_MAP", 1, "Stars1", 3, "Stars2", 1, "TipsCount", 2);
+        Engine.Run(0.5f);
+        Engine.Tap("Play");
+        Engine.Run(0.5f);
+        string shown = Engine.Look();
+        Assert.Contains("Map/Level_36/Number: \"36\"", shown);
+        Assert.Contains("Map/Level_1/Stars: Stars3", shown);
+        Assert.Contains("Map/Level_2/Stars: Stars1", shown);
+        Assert.Contains("Map/Level_3: LevelOpen", shown);
+        Assert.Contains("Map/Level_4: LevelLocked", shown);
+        Assert.Contains("StarsCount: \"4\"", shown);
+        Assert.Contains("Hints: \"2\"", shown);
+        Assert.Contains("World: \"World 1\"", shown);
+        Vector3 first = GameObject.Find("Level_1").transform.position;
+        Assert.Equal(new Vector3(1.5f, 0, 0).ToString(), (GameObject.Find("Level_2").transform.position - first).ToString());
+        Assert.Equal(new Vector3(0, -1.5f, 0).ToString(), (GameObject.Find("Level_4").transform.position - first).ToString());
+        Assert.Equal(new Vector3(6, 0, 0).ToString(), (GameObject.Find("Level_10").transform.position - first).ToString());
+        Engine.Tap("Level_4");
+        Engine.Run(1);
+        Assert.Equal(2, Application.loadedLevel);
+    }
+
+    [Fact]
+    public void Job10WorldPagesOpenWithStars()
+    {
+        Play.Boot("Never", 1, "FIRST_MAP", 1, "Stars1", 3);
+        Engine.Run(0.5f);
+        Engine.Tap("Play");
+        Engine.Run(0.5f);
+        Engine.Tap("NextWorld");
+        Assert.Equal("Collect 12 stars\n to open\nWorld 2", Play.Get<TextMesh>("InfoText").text);
+        Assert.Equal(1, SaveManager.currentPage);
+
+        Play.Boot("Never", 1, "FIRST_MAP", 1, "Stars1", 30, "Stars3", 20, "LastOpenedPage", 3);
+        Engine.Run(0.5f);
+        Engine.Tap("Play");
+        Engine.Run(0.5f);
+        Engine.Tap("NextWorld");
+        Engine.Run(1.5f);
+        Assert.Equal(4, SaveManager.currentPage);
+        Assert.Equal("World 4", Play.Get<TextMesh>("World").text);
+        Assert.Equal(-18, GameObject.Find("Map").transform.localPosition.x, 2);
+        Assert.Null(GameObject.Find("NextWorld"));
+        PlayerPrefs.SetInt("Stars36", 1);
+        Engine.Tap("PrevWorld");
+        Engine.Run(1.5f);
+        Assert.Equal(3, SaveManager.currentPage);
+        Engine.Tap("NextWorld");
+        Assert.NotNull(GameObject.Find("NextWorld"));
+    }
+
+    [Fact]
+    public void Job11FirstMapVisitOffersThe3DGame()
+    {
+        Play.Boot("Never", 1);
+        Engine.Run(0.5f);
+        Engine.Tap("Play");
+        Engine.Run(0.5f);
+        Assert.True(GameObject.Find("R3DPage").activeInHierarchy);
+        Assert.Equal(1, GameObject.Find("Panel").transform.localScale.x);
+        Engine.Tap("ClosePopUp");
+        Engine.Tap("Menu");
+        Engine.Run(0.5f);
+        Engine.Tap("Play");
+        Engine.Run(0.5f);
+        Assert.Equal(0, GameObject.Find("Panel").transform.localScale.x);
+    }
+
+    [Fact]
+    public void Job12LevelButtonOpensItsPicture()
+    {
+        Play.Level(3, "Stars2", 1);
+        Assert.Equal(3, Application.loadedLevel);
+        Assert.Equal("sky", MainController.Instance.cpp.levelName);
+        Assert.Contains("MainController/sky(Clone)/Part1: sky1", Engine.Look());
+    }
+
+    [Fact]
+    public void Job13StartLevelBlacksOutAndShowsControls()
+    {
+        Play.Level(3, "Stars2", 1, "Main", 1);
+        Engine.Key(KeyCode.KeypadEnter);
+        Assert.Equal(Color.black, MainController.Instance.cpp.pictures[0].color);
+        Assert.NotNull(GameObject.Find("Drop(Clone)"));
+        Engine.Run(2.5f);
+        Assert.Equal(1, GameObject.Find("AddG").transform.localScale.x, 2);
+        Assert.Equal(0, GameObject.Find("CounterG").transform.localPosition.y, 2);
+        Assert.True(Play.Get<BoxCollider2D>("Ok").enabled);
+        Assert.True(Play.Get<SpriteRenderer>("ResetColor").color.a >= 1);
+        Assert.False(Play.Get<BoxCollider2D>("ResetColor").enabled);
+
+        Play.Level(1);
+        Engine.Tap("StartLevel");
+        Engine.Run(2.5f);
+        Assert.False(Play.Get<BoxCollider2D>("Ok").enabled);
+        Assert.Equal("Tap a plus to add its colour", Play.Get<TextMesh>("Text2").text);
+    }
+}

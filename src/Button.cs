@@ -109,6 +109,7 @@ public class Button : MonoBehaviour
 	void FixedUpdate ()
     {
 		if(operation==operationType.RemoveAdsMenu&&!isActive){
+            Enable();
         }
 	}
 	
@@ -380,7 +381,7 @@ public class Button : MonoBehaviour
                 {
                     Social.localUser.Authenticate((bool authenticated) =>
                     {
-                        Social.ReportScore(PlayerPrefs.GetInt("Score"), "YOUR_LEADERBOARD_ID", (bool success) =>
+                        Social.ReportScore(SaveManager.score, "YOUR_LEADERBOARD_ID", (bool success) =>
                         {
                             if (success)
                             {
@@ -395,7 +396,7 @@ public class Button : MonoBehaviour
                 }
                 else
                 {
-                    Social.ReportScore(PlayerPrefs.GetInt("Score"), "YOUR_LEADERBOARD_ID", (bool success) =>
+                    Social.ReportScore(SaveManager.score, "YOUR_LEADERBOARD_ID", (bool success) =>
                     {
 
                         if (success)

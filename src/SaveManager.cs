@@ -14,8 +14,8 @@ public class SaveManager
     private const string HINTS_COUNT = "TipsCount";
     private const string MEDAL = "MedalForLevel";
     private const string HINT_VIDEO_TIMESTAMP = "HintVideoLastTimestamp";
-    private const string MUSIC_ON = "music";
-    private const string SOUND_ON = "sound";
+    private const string MUSIC_ON = "Music";
+    private const string SOUND_ON = "Sound";
     private const string NOT_FIRST_ON_MAP = "FIRST_MAP";
     private const string CURRENT_PAGE = "LastOpenedPage";
     private const string FIRST_OPEN = "IsFirstZapusk";

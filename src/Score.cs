@@ -22,7 +22,7 @@ public class Score : MonoBehaviour
         else
         {
             if(Social.localUser.authenticated)
-                Social.ReportScore(SaveManager.score, "LEADERBOARD_ID_PLACEHOLDER", (bool success) => { });
+                Social.ReportScore(SaveManager.score, "YOUR_LEADERBOARD_ID", (bool success) => { });
         }
     }
 

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections;
+using Holoville.HOTween;
 
 public class SoundManager : MonoBehaviour
 {
@@ -131,7 +132,7 @@ public class SoundManager : MonoBehaviour
 
     public void MusicVolumeSmooth(bool plus)
     {
-
+        HOTween.To(musicSource, 1, "volume", plus ? 1f : 0f);
     }
 
     #endregion

@@ -46,11 +46,13 @@ public static class Program
                     Console.Write(Engine.Look());
                     break;
                 case "quit":
-                    return;
+                    Application.Quit();
+                    break;
                 default:
                     Console.WriteLine("commands: tap NAME, key KEYCODE, wait SECONDS, look, quit");
                     break;
             }
         }
+        PlayerPrefs.Save();
     }
 }

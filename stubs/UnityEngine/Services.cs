@@ -106,8 +106,10 @@ namespace UnityEngine
             Engine.pendingLoad = Engine.SceneIndex(name);
         }
 
+        // Saves the prefs, as the player does on quitting.
         public static void Quit()
         {
+            PlayerPrefs.Save();
             Engine.Print("quit");
             Engine.quit = true;
         }

@@ -78,7 +78,8 @@ public class JobTests
         Assert.Equal("Collect 12 stars\n to open\nWorld 2", Play.Get<TextMesh>("InfoText").text);
         Assert.Equal(1, SaveManager.currentPage);
 
-        Play.Boot("Never", 1, "FIRST_MAP", 1, "Stars1", 30, "Stars3", 20, "LastOpenedPage", 3);
+        object[] prefs = Play.Stars(1, 17, "Never", 1, "FIRST_MAP", 1, "LastOpenedPage", 3);
+        var output = Play.Boot(prefs);
         Engine.Run(0.5f);
         Engine.Tap("Play");
         Engine.Run(0.5f);
@@ -90,10 +91,12 @@ public class JobTests
         Assert.Null(GameObject.Find("NextWorld"));
         PlayerPrefs.SetInt("Stars36", 1);
         Engine.Tap("PrevWorld");
-        Engine.Run(1.5f);
-        Assert.Equal(3, SaveManager.currentPage);
         Engine.Tap("NextWorld");
-        Assert.NotNull(GameObject.Find("NextWorld"));
+        Engine.Tap("NextWorld");
+        Engine.Run(1.5f);
+        Assert.Equal(5, SaveManager.currentPage);
+        Assert.Equal("", Play.Get<TextMesh>("World").text);
+        Assert.DoesNotContain("exception", output.ToString());
     }
 
     [Fact]
@@ -141,5 +144,90 @@ public class JobTests
         Engine.Run(2.5f);
         Assert.False(Play.Get<BoxCollider2D>("Ok").enabled);
         Assert.Equal("Tap a plus to add its colour", Play.Get<TextMesh>("Text2").text);
+    }
+}
+
+public class MenuJobTests
+{
+    [Fact]
+    public void Job04SettingsSwitchMusicAndSound()
+    {
+        var output = Play.Boot("Never", 1, "FIRST_MAP", 1);
+        Engine.Run(0.5f);
+        Engine.Tap("Settings");
+        Engine.Run(0.1f);
+        Assert.Equal("Music\non", GameObject.Find("Music").transform.GetChild(0).GetComponent<TextMesh>().text);
+        Play.Taps("Music", "Sound");
+        Assert.False(SaveManager.musicOn);
+        Assert.False(SaveManager.soundOn);
+        Assert.Null(GameObject.Find("MusicOn"));
+        Assert.False(Play.Get<AudioSource>("SoundManager").isPlaying);
+        int before = output.ToString().Length;
+        Engine.Tap("Settings");
+        Assert.Null(GameObject.Find("SettingsPanel"));
+        Assert.DoesNotContain("play", output.ToString().Substring(before));
+
+        Play.Taps("Play", "Menu");
+        Engine.Run(0.1f);
+        Play.Taps("Settings", "Music");
+        Engine.Run(0.1f);
+        Assert.Equal("Sound\noff", GameObject.Find("Sound").transform.GetChild(0).GetComponent<TextMesh>().text);
+        Assert.Equal(0.2f, GameObject.Find("Sound").transform.GetChild(0).GetComponent<TextMesh>().color.a);
+        Assert.True(Play.Get<AudioSource>("SoundManager").isPlaying);
+        Assert.NotNull(GameObject.Find("MusicOn"));
+    }
+
+    [Fact]
+    public void Job05RateOpensTheStoreOnce()
+    {
+        var output = Play.Boot("Never", 1);
+        Engine.Run(0.5f);
+        Engine.Tap("Rate");
+        Assert.Equal(1, PlayerPrefs.GetInt("Rated"));
+        Assert.Contains("open market://details?id=com.Lantavo.CreatorOfColor", output.ToString());
+        Assert.Equal(0, GameObject.Find("Panel").transform.localScale.x);
+    }
+
+    [Fact]
+    public void Job06LeaderboardReportsTheBestPercentsTotal()
+    {
+        var first = Play.Boot("Never", 1);
+        Engine.Run(0.1f);
+        Assert.Contains("Play Games: signed in", first.ToString());
+
+        var output = Play.Boot("Never", 1, "FIRST_MAP", 1, "IsFirstZapusk", 1, "Percent1", 50, "Percent2", 30);
+        Engine.Run(0.5f);
+        Assert.Equal("80", Play.Get<TextMesh>("Score").text);
+        Assert.DoesNotContain("Play Games", output.ToString());
+        Engine.Tap("Leaderboard");
+        Assert.Contains("Play Games: signed in", output.ToString());
+        Assert.Contains("Play Games: leaderboard YOUR_LEADERBOARD_ID, best 80", output.ToString());
+        Play.Taps("Play", "Menu");
+        Engine.Run(0.1f);
+        Assert.Equal(2, output.ToString().Split("score 80 reported to YOUR_LEADERBOARD_ID").Length - 1);
+    }
+
+    [Fact]
+    public void Job07ExitEndsTheProgram()
+    {
+        Play.Boot("Never", 1);
+        Engine.Run(0.5f);
+        Engine.Tap("Exit");
+        Assert.True(Engine.quit);
+    }
+
+    [Fact]
+    public void Job08RemoveAdsPageUntilAdsAreRemoved()
+    {
+        Play.Boot("Never", 1);
+        Engine.Run(0.5f);
+        Engine.Tap("RemoveAdsMenu");
+        Assert.True(GameObject.Find("RemoveAdsPage").activeSelf);
+        Engine.Tap("RemoveAds");
+        Assert.Equal("Wait...", Play.Get<TextMesh>("InfoText").text);
+
+        Play.Boot("Never", 1, "AdsRemoved", 1);
+        Engine.Run(0.5f);
+        Assert.Null(GameObject.Find("RemoveAdsMenu"));
     }
 }

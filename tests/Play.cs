@@ -39,6 +39,41 @@ static class Play
         return output;
     }
 
+    // Level n started with its controls shown, the tutorials passed.
+    public static StringWriter Started(int n, params object[] prefs)
+    {
+        object[] all = new object[prefs.Length + 4];
+        new object[] { "Main", 1, "TwoColors", 1 }.CopyTo(all, 0);
+        prefs.CopyTo(all, 4);
+        StringWriter output = Level(n, all);
+        Engine.Tap("StartLevel");
+        Engine.Run(2.5f);
+        return output;
+    }
+
+    // Level n (one part) matched exactly and confirmed, the result counted up.
+    public static StringWriter Won(int n, params object[] prefs)
+    {
+        StringWriter output = Started(n, prefs);
+        Engine.Key(KeyCode.P);
+        Engine.Key(KeyCode.KeypadEnter);
+        Engine.Run(10);
+        return output;
+    }
+
+    // Saved prefs with three stars on each of the levels first to last, then the others given.
+    public static object[] Stars(int first, int last, params object[] more)
+    {
+        object[] prefs = new object[2 * (last - first + 1) + more.Length];
+        for (int level = first; level <= last; level++)
+        {
+            prefs[2 * (level - first)] = "Stars" + level;
+            prefs[2 * (level - first) + 1] = 3;
+        }
+        more.CopyTo(prefs, prefs.Length - more.Length);
+        return prefs;
+    }
+
     public static void Taps(params string[] names)
     {
         foreach (string name in names)

@@ -17,13 +17,7 @@ public class RuleTests
     [Fact]
     public void NextLevelNeedsItsWorldOpen()
     {
-        object[] thirtyStars = new object[20];
-        for (int i = 0; i < 10; i++)
-        {
-            thirtyStars[2 * i] = "Stars" + (17 + i);
-            thirtyStars[2 * i + 1] = 3;
-        }
-        Play.Level(27, thirtyStars);
+        Play.Level(27, Play.Stars(17, 26));
         Assert.False(MainController.Instance.IsNextLevelAvailable());
         PlayerPrefs.SetInt("Stars1", 1);
         Assert.True(MainController.Instance.IsNextLevelAvailable());

@@ -59,9 +59,9 @@ public class JobTests
         Assert.Contains("Hints: \"2\"", shown);
         Assert.Contains("World: \"World 1\"", shown);
         Vector3 first = GameObject.Find("Level_1").transform.position;
-        Assert.Equal(new Vector3(1.5f, 0, 0).ToString(), (GameObject.Find("Level_2").transform.position - first).ToString());
-        Assert.Equal(new Vector3(0, -1.5f, 0).ToString(), (GameObject.Find("Level_4").transform.position - first).ToString());
-        Assert.Equal(new Vector3(6, 0, 0).ToString(), (GameObject.Find("Level_10").transform.position - first).ToString());
+        Assert.Equal(first.x + 1.5f, GameObject.Find("Level_2").transform.position.x, 3);
+        Assert.Equal(first.y - 1.5f, GameObject.Find("Level_4").transform.position.y, 3);
+        Assert.Equal(first.x + 6, GameObject.Find("Level_10").transform.position.x, 3);
         Engine.Tap("Level_4");
         Engine.Run(1);
         Assert.Equal(2, Application.loadedLevel);

@@ -48,11 +48,6 @@ namespace UnityEngine
         {
             return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         }
-
-        public override string ToString()
-        {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", x, y, z);
-        }
     }
 
     public struct Vector2

@@ -73,7 +73,6 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float mass = 1;
-        public float gravityScale = 1;
 
         public void AddForce(Vector2 force)
         {

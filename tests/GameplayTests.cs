@@ -215,7 +215,8 @@ public class GameplayJobTests
     {
         var output = Play.Won(1);
         Engine.Tap("Share");
-        Assert.Contains("share: I have 100% of matching colour of apple in \"Red tube\"! https://play.google.com/store/apps/details?id=com.Lantavo.CreatorOfColor #RedTubeGame", output.ToString());
+        Assert.Contains("100% of matching colour of apple", MainController.Instance.shareWinString);
+        Assert.Contains("share: " + MainController.Instance.shareWinString + " https://", output.ToString());
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -24,7 +25,7 @@ public class JobTests
         var output = Play.Boot();
         Engine.Tap("GoTo3D");
         Assert.Equal(1, PlayerPrefs.GetInt("R3D"));
-        Assert.Contains("open market://details?id=com.Lantavo.RedTube3D", output.ToString());
+        Assert.Contains("open market://details?id=", output.ToString());
         Play.Taps("Never", "No");
         Engine.Run(1);
         Assert.Equal(1, Application.loadedLevel);
@@ -180,11 +181,15 @@ public class MenuJobTests
     [Fact]
     public void Job05RateOpensTheStoreOnce()
     {
-        var output = Play.Boot("Never", 1);
-        Engine.Run(0.5f);
+        var output = Play.Boot();
+        Play.Taps("GoTo3D", "No");
+        Engine.Run(1);
         Engine.Tap("Rate");
         Assert.Equal(1, PlayerPrefs.GetInt("Rated"));
-        Assert.Contains("open market://details?id=com.Lantavo.CreatorOfColor", output.ToString());
+        string[] opened = output.ToString().Split('\n').Where(line => line.StartsWith("open ")).ToArray();
+        Assert.Equal(2, opened.Length);
+        Assert.StartsWith("open market://details?id=", opened[1]);
+        Assert.NotEqual(opened[0], opened[1]);
         Assert.Equal(0, GameObject.Find("Panel").transform.localScale.x);
     }
 

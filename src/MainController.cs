@@ -174,6 +174,12 @@ public class MainController : MonoBehaviour
 
     public void AddColor(ColorType ct)
     {
+        // While the part blinks its colour is tweened and later restored, so a drop is not taken.
+        if (isBlinking)
+        {
+            return;
+        }
+
         float bonusColorMultipler = 1;
         float multiplier = 1.5f;
 
@@ -391,6 +397,11 @@ public class MainController : MonoBehaviour
 
     public void ResetColor(bool current = false, bool resetCounters = true)
     {
+        if (isBlinking)
+        {
+            return;
+        }
+
         float iter = 0;
         GameObject obj;
         float x;

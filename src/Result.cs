@@ -54,15 +54,15 @@ public class Result : MonoBehaviour
     private void UpdateColor(float perc)
     {
         Color col;
-        if (perc > percents[2])
+        if (perc >= percents[2])
         {
             col = colorGl;
         }
-        else if (perc > percents[1])
+        else if (perc >= percents[1])
         {
             col = colorSl;
         }
-        else if (perc > percents[0])
+        else if (perc >= percents[0])
         {
             col = colorBr;
         }
@@ -215,11 +215,11 @@ public class Result : MonoBehaviour
             SoundManager.Instance.PlaySound(SoundType.HintPlus);
 
             MainController.Instance.UpdateHintsCount();
-            // The hint button grows by 1.2 and then shrinks by the same factor to return to its
-            // size.
-            HOTween.To(MainController.Instance.hintButton.transform, 0.3f, new TweenParms().Prop("localScale", MainController.Instance.hintButton.localScale * 1.2f).Ease(EaseType.EaseOutBack));
+            // The hint button grows by 1.2 and then shrinks back to the size it had before.
+            Vector3 hintScale = MainController.Instance.hintButton.localScale;
+            HOTween.To(MainController.Instance.hintButton.transform, 0.3f, new TweenParms().Prop("localScale", hintScale * 1.2f).Ease(EaseType.EaseOutBack));
             yield return new WaitForSeconds(0.3f);
-            HOTween.To(MainController.Instance.hintButton.transform, 0.5f, new TweenParms().Prop("localScale", MainController.Instance.hintButton.localScale / 1.2f));
+            HOTween.To(MainController.Instance.hintButton.transform, 0.5f, new TweenParms().Prop("localScale", hintScale));
         }
     }
 
@@ -232,7 +232,7 @@ public class Result : MonoBehaviour
         float time = 0.5f;
         // A star counts as unshown while its x scale is 0, so each star animates and plays its
         // sound only once.
-        if (perc > percents[0])
+        if (perc >= percents[0])
         {
             if (stars[0].localScale.x == 0)
             {
@@ -241,7 +241,7 @@ public class Result : MonoBehaviour
                 HOTween.To(stars[0].transform, time, "localScale", new Vector3(scale, scale, 1));
             }
         }
-        if (perc > percents[1])
+        if (perc >= percents[1])
         {
             if (stars[1].localScale.x == 0)
             {
@@ -250,7 +250,7 @@ public class Result : MonoBehaviour
                 HOTween.To(stars[1].transform, time, "localScale", new Vector3(scale, scale, 1));
             }
         }
-        if (perc > percents[2])
+        if (perc >= percents[2])
         {
             if (stars[2].localScale.x == 0)
             {

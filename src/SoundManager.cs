@@ -100,8 +100,8 @@ public class SoundManager : MonoBehaviour
 
             mySound.transform.parent = transform;
 
-            // Each sound object is destroyed once its clip length has passed.
-            StartCoroutine(DestroyShot(clips[(int)sound].length, mySound));
+            // Each sound object is destroyed once its clip has played at its pitch.
+            StartCoroutine(DestroyShot(clips[(int)sound].length / pitch, mySound));
         }
     }
     //stop sound
@@ -119,11 +119,10 @@ public class SoundManager : MonoBehaviour
     //play given music
     public void PlayMusic(AudioClip clip)
     {
-        // With music off the clip is not assigned, so a later UpdateState may restart the old
-        // clip.
+        // The clip is assigned even with music off, so a later UpdateState plays this one.
+        musicSource.clip = clip;
         if(SaveManager.musicOn)
         {
-            musicSource.clip = clip;
             musicSource.Play();
 
             MusicVolumeSmooth(true);

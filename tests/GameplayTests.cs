@@ -42,7 +42,10 @@ public class GameplayJobTests
         Engine.Tap("ChangePart");
         Engine.Run(0.15f);
         Assert.True(Part(1).color.r > 0.5f);
-        Engine.Run(1);
+        Engine.Tap("AddR");
+        Engine.Run(1.2f);
+        Assert.Equal(Color.black, Part(1).color);
+        Assert.Equal(0, GameObject.Find("CounterR").transform.GetChild(0).localPosition.x, 3);
         Engine.Key(KeyCode.Keypad1);
         Assert.Equal(Color.black, Part(0).color);
         Assert.Equal(0.1f, Part(1).color.r, 3);
@@ -95,6 +98,14 @@ public class GameplayJobTests
         Assert.Equal(2, SaveManager.winCount);
         Assert.True(Play.Get<BoxCollider2D>("NextLevel").enabled);
         Assert.False(Play.Get<BoxCollider2D>("Restart").enabled);
+
+        // A score exactly on the first threshold shows its star.
+        Play.Started(7, "Stars6", 1);
+        Play.Taps("AddR", "AddR", "AddR", "AddR", "AddR", "AddR", "Ok");
+        Engine.Run(12);
+        Assert.Equal("40%", Play.Get<TextMesh>("Percents").text);
+        Assert.Equal(1, SaveManager.GetStars(7));
+        Assert.Equal(1, GameObject.Find("Star1").transform.localScale.x, 2);
     }
 
     // The black start scores 0 and an all-black target ("cat") scores 100, whose hint comes once.

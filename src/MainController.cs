@@ -73,12 +73,11 @@ public class MainController : MonoBehaviour
         }
         for (int i=0; i<levelPrefs.worldsStarsNeeded.Count; i++)
         {
-            // Counts worlds unlocked by stars: each threshold passed adds one world, e.g.
-            // thresholds [10, 25] with 30 stars gives world 3. The comparison is strict, so
-            // reaching a threshold exactly does not count here.
-            if (starsCount > levelPrefs.worldsStarsNeeded[i])
+            // Counts worlds unlocked by stars as the map does: threshold i opens world i+1, e.g.
+            // thresholds [0, 12, 30] with 30 stars gives world 3.
+            if (starsCount >= levelPrefs.worldsStarsNeeded[i])
             {
-                worldPopUp = starsCount >= levelPrefs.worldsStarsNeeded[i] ? i+2 : worldPopUp;
+                worldPopUp = starsCount >= levelPrefs.worldsStarsNeeded[i] ? i+1 : worldPopUp;
             }
         }
         // Each world holds nine levels, so with world 3 open the last playable level is 27.

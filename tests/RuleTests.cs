@@ -12,14 +12,19 @@ public class RuleTests
         Assert.InRange(Helper.GetCurrentTimestamp(), expected - 2, expected + 2);
     }
 
-    // Job 31: the next level is available when its world is open; each threshold passed opens one
-    // more world, and a threshold met exactly is not passed.
+    // Job 31: the next level is available when its world is open, as on the map: world 2 opens
+    // at 12 stars, world 4 at 50.
     [Fact]
     public void NextLevelNeedsItsWorldOpen()
     {
         Play.Level(27, Play.Stars(17, 26));
         Assert.False(MainController.Instance.IsNextLevelAvailable());
         PlayerPrefs.SetInt("Stars1", 1);
+        Assert.False(MainController.Instance.IsNextLevelAvailable());
+
+        Play.Level(9, Play.Stars(1, 3, "Stars8", 2));
+        Assert.False(MainController.Instance.IsNextLevelAvailable());
+        PlayerPrefs.SetInt("Stars4", 1);
         Assert.True(MainController.Instance.IsNextLevelAvailable());
     }
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class SaveManager
 {
-    #region ConstFiels
+    #region ConstFields
 
     private const string STARS_COUNT = "Stars{0}";
     private const string PERCENTS = "Percent{0}";

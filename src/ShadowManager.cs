@@ -13,7 +13,7 @@ public class ShadowManager : MonoBehaviour
 
     private SpriteRenderer mySprite;
 
-    private float opocity;
+    private float opacity;
 
     private bool isProcessing;
 
@@ -27,7 +27,7 @@ public class ShadowManager : MonoBehaviour
     public void GoToLevel(int levelNum)
     {
         if(!isProcessing)
-            StartCoroutine(Loadlevel(levelNum));
+            StartCoroutine(LoadLevel(levelNum));
     }
 
     private void Start()
@@ -50,7 +50,7 @@ public class ShadowManager : MonoBehaviour
     /// </summary>
     private void OnLevelWasLoaded(int level)
     {
-        if (opocity > 0f)
+        if (opacity > 0f)
         {
             StartCoroutine(RemoveShadow());
         }
@@ -60,11 +60,11 @@ public class ShadowManager : MonoBehaviour
     {
         isProcessing = true;
         // Fades alpha down by 0.04, about 25 steps, then drops the input blocker.
-        opocity = 1;
-        while (opocity > 0f)
+        opacity = 1;
+        while (opacity > 0f)
         {
-            opocity -= 0.04f;
-            mySprite.color = new Color(mySprite.color.r, mySprite.color.g, mySprite.color.b, opocity);
+            opacity -= 0.04f;
+            mySprite.color = new Color(mySprite.color.r, mySprite.color.g, mySprite.color.b, opacity);
             yield return new WaitForSeconds(0.01f);
         }
         GetComponent<BoxCollider2D>().enabled = false;
@@ -72,16 +72,16 @@ public class ShadowManager : MonoBehaviour
         isProcessing = false;
     }
 
-    private IEnumerator Loadlevel(int level)
+    private IEnumerator LoadLevel(int level)
     {
         isProcessing = true;
         // The collider blocks input while the screen fades to black before loading.
         GetComponent<BoxCollider2D>().enabled = true;
-        opocity = 0;
-        while (opocity < 1f)
+        opacity = 0;
+        while (opacity < 1f)
         {
-            opocity += 0.04f;
-            mySprite.color = new Color(mySprite.color.r, mySprite.color.g, mySprite.color.b, opocity);
+            opacity += 0.04f;
+            mySprite.color = new Color(mySprite.color.r, mySprite.color.g, mySprite.color.b, opacity);
             yield return new WaitForSeconds(0.01f);
         }
         isProcessing = false;

@@ -114,16 +114,16 @@ public class Button : MonoBehaviour
 	}
 	
 	IEnumerator IAppear(bool colliderOn){
-        SpriteRenderer[] childs = gameObject.GetComponentsInChildren<SpriteRenderer>();
+        SpriteRenderer[] renderers = gameObject.GetComponentsInChildren<SpriteRenderer>();
         // The fade resumes from the first child's current alpha; at 0.04 per step from 0 it takes
         // 25 steps to reach 1.
-        float tmpA = childs[0].color.a;
-		while(tmpA<1){
+        float alpha = renderers[0].color.a;
+		while(alpha<1){
 			yield return new WaitForSeconds(0.01f);
 			// Alpha may overshoot past 1 on the last step, which the loop condition then ends.
-			tmpA+=0.04f;
-			foreach(SpriteRenderer b in childs){
-                b.color = new Color(b.color.r, b.color.g, b.color.b, tmpA);
+			alpha+=0.04f;
+			foreach(SpriteRenderer b in renderers){
+                b.color = new Color(b.color.r, b.color.g, b.color.b, alpha);
 			}
 		}
 		// The collider is switched on only after the fade completes, and only if colliderOn asks
@@ -132,14 +132,14 @@ public class Button : MonoBehaviour
 	}
 	
 	IEnumerator IDisappear(){
-        SpriteRenderer[] childs = gameObject.GetComponentsInChildren<SpriteRenderer>();
+        SpriteRenderer[] renderers = gameObject.GetComponentsInChildren<SpriteRenderer>();
         // An already invisible button (alpha 0) skips the loop entirely.
-        float tmpA = childs[0].color.a;
-        while (tmpA > 0){
+        float alpha = renderers[0].color.a;
+        while (alpha > 0){
 			yield return new WaitForSeconds(0.01f);
-			tmpA-=0.04f;
-			foreach(SpriteRenderer b in childs){
-				b.color = new Color(b.color.r, b.color.g, b.color.b, tmpA);
+			alpha-=0.04f;
+			foreach(SpriteRenderer b in renderers){
+				b.color = new Color(b.color.r, b.color.g, b.color.b, alpha);
 			}
 		}
 	}
@@ -172,11 +172,11 @@ public class Button : MonoBehaviour
         }
     }
 
-	void LoadLevel(string lvlName){
-		Application.LoadLevel(lvlName);
+	void LoadLevel(string sceneName){
+		Application.LoadLevel(sceneName);
 	}
-	void LoadLevel(int lvlName){
-		Application.LoadLevel(lvlName);
+	void LoadLevel(int sceneIndex){
+		Application.LoadLevel(sceneIndex);
 	}
 	
 	IEnumerator Lock(float delay){
@@ -490,9 +490,9 @@ public class Button : MonoBehaviour
     }
     void EnableCollider(int sec)
     {
-        StartCoroutine(EnColl(sec));
+        StartCoroutine(IEnableCollider(sec));
     }
-    IEnumerator EnColl(int sec){
+    IEnumerator IEnableCollider(int sec){
 		yield return new WaitForSeconds(sec);
 		GetComponent<BoxCollider2D>().enabled=true;
 	}

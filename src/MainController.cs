@@ -46,8 +46,8 @@ public class MainController : MonoBehaviour
     private int currentLevel = 1;
 
     private TweenParms parms;
-    [HideInInspector] public PictureProperty cpp;
-    [HideInInspector] public PictureProperty tcpp;   
+    [HideInInspector] public PictureProperty paintedPicture;
+    [HideInInspector] public PictureProperty targetPicture;   
 
     public int[] hintColors = new int[3];
 
@@ -59,14 +59,14 @@ public class MainController : MonoBehaviour
         {
             // Percentage is the final score computed in Confirmation, so this text is only
             // meaningful after a level has been confirmed.
-            return string.Format("I have {0}% of matching colour of " + "{1}" + " in \"Red tube\"!", percentRGB, cpp.levelName);
+            return string.Format("I have {0}% of matching colour of {1} in \"Red tube\"!", percentRGB, paintedPicture.levelName);
         }
     }
 
     public bool IsNextLevelAvailable()
     {
         int starsCount = 0;
-        int worldPopUp = 1;
+        int openWorlds = 1;
         for (int i=0; i<levelPrefs.properties.Count; i++)
         {
             starsCount += SaveManager.GetStars(i);
@@ -77,11 +77,11 @@ public class MainController : MonoBehaviour
             // thresholds [0, 12, 30] with 30 stars gives world 3.
             if (starsCount >= levelPrefs.worldsStarsNeeded[i])
             {
-                worldPopUp = starsCount >= levelPrefs.worldsStarsNeeded[i] ? i+1 : worldPopUp;
+                openWorlds = i + 1;
             }
         }
         // Each world holds nine levels, so with world 3 open the last playable level is 27.
-        return currentLevel+1 <= (worldPopUp * 9);
+        return currentLevel+1 <= (openWorlds * 9);
     }
 
     void Awake ()
@@ -93,13 +93,13 @@ public class MainController : MonoBehaviour
         // and the list count or this index throws.
         GameObject obj = Instantiate(levelPrefs.properties[currentLevel-1].gameObject, new Vector3(0, 1.2f, -1), Quaternion.identity) as GameObject;
 
-        cpp = obj.GetComponent<PictureProperty>();
+        paintedPicture = obj.GetComponent<PictureProperty>();
 
-        // The prefab asset itself keeps the target colours, while cpp is the scene copy the player
-        // paints.
-        tcpp = levelPrefs.properties[currentLevel-1];
-        currentPic = cpp.pictures[0];
-        cpp.transform.parent = transform;
+        // The prefab asset itself keeps the target colours, while paintedPicture is the scene copy
+        // the player paints.
+        targetPicture = levelPrefs.properties[currentLevel-1];
+        currentPic = paintedPicture.pictures[0];
+        paintedPicture.transform.parent = transform;
     }
 
 	// Use this for initialization
@@ -131,15 +131,15 @@ public class MainController : MonoBehaviour
 
         if (color == 0)
         {
-            currentPic.color = new Color(tcpp.pictures[GetPictureIndex()].color.r, currentPic.color.g, currentPic.color.b);
+            currentPic.color = new Color(targetPicture.pictures[GetPictureIndex()].color.r, currentPic.color.g, currentPic.color.b);
         }
         else if (color == 1)
         {
-            currentPic.color = new Color(currentPic.color.r, tcpp.pictures[GetPictureIndex()].color.g, currentPic.color.b);
+            currentPic.color = new Color(currentPic.color.r, targetPicture.pictures[GetPictureIndex()].color.g, currentPic.color.b);
         }
         else if (color == 2)
         {
-            currentPic.color = new Color(currentPic.color.r, currentPic.color.g, tcpp.pictures[GetPictureIndex()].color.b);
+            currentPic.color = new Color(currentPic.color.r, currentPic.color.g, targetPicture.pictures[GetPictureIndex()].color.b);
         }
 
         // hintColors holds three slots per picture part (r, g, b), so part 2's blue slot is index
@@ -154,14 +154,14 @@ public class MainController : MonoBehaviour
     {
         if (all)
         {
-            for (int i=0; i<cpp.pictures.Length; i++)
+            for (int i=0; i<paintedPicture.pictures.Length; i++)
             {
-                cpp.pictures[i].color = tcpp.pictures[i].color;
+                paintedPicture.pictures[i].color = targetPicture.pictures[i].color;
             }
         }
         else
         {
-            currentPic.color = tcpp.pictures[GetPictureIndex()].color;
+            currentPic.color = targetPicture.pictures[GetPictureIndex()].color;
         }
         UpdateCounters(true);
     }
@@ -179,10 +179,10 @@ public class MainController : MonoBehaviour
             return;
         }
 
-        float bonusColorMultipler = 1;
+        float pitch;
         float multiplier = 1.5f;
 
-        float newColorRed = 0, newColorGreen = 0, newColorBlue = 0;
+        float newColorRed, newColorGreen, newColorBlue;
         // Each drop adds 0.1 to one channel until it reaches 1; float steps can leave it just
         // under 1, allowing one more step past it.
         newColorRed = ct == ColorType.Red && currentPic.color.r < 1 ? currentPic.color.r + step : currentPic.color.r;
@@ -191,7 +191,7 @@ public class MainController : MonoBehaviour
 
         // The drop sound rises in pitch with the channel's current value: a channel at 0.9 gives 1
         // + 0.9/1.5 = 1.6.
-        bonusColorMultipler = (1 + (ct == ColorType.Red ? currentPic.color.r / multiplier : 0) + (ct == ColorType.Green ? currentPic.color.g / multiplier : 0) + (ct == ColorType.Blue ? currentPic.color.b / multiplier : 0));
+        pitch = (1 + (ct == ColorType.Red ? currentPic.color.r / multiplier : 0) + (ct == ColorType.Green ? currentPic.color.g / multiplier : 0) + (ct == ColorType.Blue ? currentPic.color.b / multiplier : 0));
 
 
         // An unchanged colour means the channel was already full, so only the empty sound plays
@@ -205,12 +205,12 @@ public class MainController : MonoBehaviour
 
         // Drops spawn at x = -0.8, 0 and 0.8 for red, green and blue, which relies on the enum
         // order of ColorType.
-        GameObject drop2 = Instantiate(dropPrefabAdd, new Vector3(-0.8f + (int)ct * 0.8f, 6, -3), Quaternion.identity) as GameObject;
-        drop2.transform.GetComponent<TrailRenderer>().material.color = ct == ColorType.Red ? Color.red : ct == ColorType.Green ? Color.green : Color.blue;
-        drop2.transform.GetComponent<TrailRenderer>().material.color = drop2.transform.GetComponent<TrailRenderer>().material.color * 0.6f;
+        GameObject drop = Instantiate(dropPrefabAdd, new Vector3(-0.8f + (int)ct * 0.8f, 6, -3), Quaternion.identity) as GameObject;
+        drop.transform.GetComponent<TrailRenderer>().material.color = ct == ColorType.Red ? Color.red : ct == ColorType.Green ? Color.green : Color.blue;
+        drop.transform.GetComponent<TrailRenderer>().material.color = drop.transform.GetComponent<TrailRenderer>().material.color * 0.6f;
 
 
-        SoundManager.Instance.PlaySound(SoundType.Drop, 1, bonusColorMultipler);
+        SoundManager.Instance.PlaySound(SoundType.Drop, 1, pitch);
 
         UpdateCounters(true);
     }
@@ -241,7 +241,7 @@ public class MainController : MonoBehaviour
             // Hinted channels are final: their plus button shows the done icon and no longer takes
             // clicks.
             plusButtons[i].GetComponent<CircleCollider2D>().enabled = hintColors[3 * GetPictureIndex() + i] == 0;
-        };
+        }
 
         if (currentPic.color == Color.black)
         {
@@ -265,10 +265,10 @@ public class MainController : MonoBehaviour
         isBlinking = true;
         allowUpdateCounters = false;
         yield return new WaitForSeconds(0.01f);
-        Color tmpColor = currentPic.color;
+        Color savedColor = currentPic.color;
         HOTween.To(currentPic, 0.2f, "color", Color.white);
         yield return new WaitForSeconds(0.2f);
-        HOTween.To(currentPic, 0.4f, "color", tmpColor);
+        HOTween.To(currentPic, 0.4f, "color", savedColor);
         yield return new WaitForSeconds(0.4f);
         allowUpdateCounters = true;
         isBlinking = false;
@@ -278,22 +278,22 @@ public class MainController : MonoBehaviour
     {
         // A single-part picture has nothing to cycle to; the blink check stops a second switch
         // from restoring a stale colour over the new part.
-        if (cpp.pictures.Length < 2 || isBlinking)
+        if (paintedPicture.pictures.Length < 2 || isBlinking)
         {
             return;
         }
 
-        for (int i=0; i<cpp.pictures.Length; i++)
+        for (int i=0; i<paintedPicture.pictures.Length; i++)
         {
-            if (currentPic == cpp.pictures[i])
+            if (currentPic == paintedPicture.pictures[i])
             {
                 // Parts cycle in array order and wrap from the last back to the first.
-                currentPic = i == cpp.pictures.Length - 1 ? cpp.pictures[0] : cpp.pictures[i + 1];
+                currentPic = i == paintedPicture.pictures.Length - 1 ? paintedPicture.pictures[0] : paintedPicture.pictures[i + 1];
                 StartCoroutine(Blink());
                 UpdateCounters(true);
                 break;
             }
-        };
+        }
     }
 
     public void StartGame()
@@ -308,7 +308,7 @@ public class MainController : MonoBehaviour
         hintButton.GetComponent<BoxCollider2D>().enabled = true;
         // Allocates three hint flags per part; this must run before any UseHint or UpdateCounters
         // call that reads a part index beyond 0.
-        hintColors = new int[cpp.pictures.Length * 3];
+        hintColors = new int[paintedPicture.pictures.Length * 3];
     }
 
     void FixedUpdate()
@@ -376,7 +376,7 @@ public class MainController : MonoBehaviour
         parms = new TweenParms().Prop("localScale", new Vector3(1.3f, 1.3f, 1)).Ease(EaseType.EaseOutBack);
         HOTween.To(resultObj.transform, 1, parms);
 
-        resultObj.UpdateResult(perc, cpp.percents);
+        resultObj.UpdateResult(perc, paintedPicture.percents);
     }
 
     IEnumerator ShowTextObject(TextMesh textObject)
@@ -410,7 +410,7 @@ public class MainController : MonoBehaviour
 
         if (!current)
         {
-            foreach (SpriteRenderer sr in cpp.pictures)
+            foreach (SpriteRenderer sr in paintedPicture.pictures)
             {
                 colors.Add(sr.color * 0.8f);
                 sr.color = Color.black;
@@ -431,8 +431,8 @@ public class MainController : MonoBehaviour
         {
             iter++;
             // Burst drops take random colours from the cleared parts, dimmed to 80 percent.
-            int pInd = Random.Range(0, colors.Count);
-            Color col = colors[pInd];
+            int colorIndex = Random.Range(0, colors.Count);
+            Color col = colors[colorIndex];
 
             obj = Instantiate(dropPrefab, new Vector3(transform.localPosition.x, transform.localPosition.y, -5), Quaternion.identity) as GameObject;
             obj.transform.parent = transform;
@@ -450,9 +450,9 @@ public class MainController : MonoBehaviour
         }
     }
 
-    public void ShowPlusButtons(bool boolka)
+    public void ShowPlusButtons(bool show)
     {
-        StartCoroutine(ShowChangeButtons(boolka));
+        StartCoroutine(ShowChangeButtons(show));
     }
     IEnumerator ShowChangeButtons(bool show)
     {
@@ -523,9 +523,9 @@ public class MainController : MonoBehaviour
         }
     }
 
-    public void ShowNavigationButtons(bool WON)
+    public void ShowNavigationButtons(bool won)
     {
-        if (WON)
+        if (won)
         {
             foreach (Button button in successButtons.GetComponentsInChildren<Button>())
             {
@@ -566,11 +566,11 @@ public class MainController : MonoBehaviour
 
         percentRGB = 0;
 
-        for (int i = 0; i < cpp.pictures.Length; i++)
+        for (int i = 0; i < paintedPicture.pictures.Length; i++)
         {
-            percentR = Mathf.Abs(1 - Mathf.Abs(cpp.pictures[i].color.r - tcpp.pictures[i].color.r)) * 100;
-            percentG = Mathf.Abs(1 - Mathf.Abs(cpp.pictures[i].color.g - tcpp.pictures[i].color.g)) * 100;
-            percentB = Mathf.Abs(1 - Mathf.Abs(cpp.pictures[i].color.b - tcpp.pictures[i].color.b)) * 100;
+            percentR = Mathf.Abs(1 - Mathf.Abs(paintedPicture.pictures[i].color.r - targetPicture.pictures[i].color.r)) * 100;
+            percentG = Mathf.Abs(1 - Mathf.Abs(paintedPicture.pictures[i].color.g - targetPicture.pictures[i].color.g)) * 100;
+            percentB = Mathf.Abs(1 - Mathf.Abs(paintedPicture.pictures[i].color.b - targetPicture.pictures[i].color.b)) * 100;
 
             // Each channel scores 100 minus its error times 100; a part averages its three
             // channels, rounded, before parts are averaged.
@@ -578,13 +578,13 @@ public class MainController : MonoBehaviour
         }
 
         // Integer division happens before rounding, so 185 over 2 parts gives 92, not 93.
-        percentRGB = Mathf.RoundToInt(percentRGB / cpp.pictures.Length);
+        percentRGB = Mathf.RoundToInt(percentRGB / paintedPicture.pictures.Length);
 
         float startPercent = CalculateStartPercent();
         // Rescales so an all-black picture scores 0 and an exact match scores 100. With a start of
         // 40 and a raw 70: (70-40)/60*100 = 50. If the target is pure white, startPercent is 100
         // and the divisor is zero unless the cat exception applies.
-        percentRGB = percentRGB == startPercent && cpp.levelName == "cat" ? 100 : Mathf.RoundToInt((percentRGB - startPercent) / (100 - startPercent) * 100);
+        percentRGB = percentRGB == startPercent && paintedPicture.levelName == "cat" ? 100 : Mathf.RoundToInt((percentRGB - startPercent) / (100 - startPercent) * 100);
 
         yield return new WaitForSeconds(1);
 
@@ -593,8 +593,9 @@ public class MainController : MonoBehaviour
         int starsCount = 0;
         for (int i = 0; i < 3; i++)
         {
-            // cpp.percents must hold at least three thresholds, one per star, in ascending order.
-            if (percentRGB >= cpp.percents[i])
+            // paintedPicture.percents must hold at least three thresholds, one per star, in
+            // ascending order.
+            if (percentRGB >= paintedPicture.percents[i])
             {
                 starsCount++;
             }
@@ -618,17 +619,17 @@ public class MainController : MonoBehaviour
 
         int startPercentRGB = 0;
 
-        for (int i = 0; i < cpp.pictures.Length; i++)
+        for (int i = 0; i < paintedPicture.pictures.Length; i++)
         {
             // The score an untouched black picture would get, used as the zero point of the scale.
-            percentR = Mathf.Abs(1 - Mathf.Abs(tcpp.pictures[i].color.r)) * 100;
-            percentG = Mathf.Abs(1 - Mathf.Abs(tcpp.pictures[i].color.g)) * 100;
-            percentB = Mathf.Abs(1 - Mathf.Abs(tcpp.pictures[i].color.b)) * 100;
+            percentR = Mathf.Abs(1 - Mathf.Abs(targetPicture.pictures[i].color.r)) * 100;
+            percentG = Mathf.Abs(1 - Mathf.Abs(targetPicture.pictures[i].color.g)) * 100;
+            percentB = Mathf.Abs(1 - Mathf.Abs(targetPicture.pictures[i].color.b)) * 100;
 
             startPercentRGB += Mathf.RoundToInt((percentR + percentG + percentB) / 3);
         }
 
-        startPercentRGB = Mathf.RoundToInt(startPercentRGB / cpp.pictures.Length);
+        startPercentRGB = Mathf.RoundToInt(startPercentRGB / paintedPicture.pictures.Length);
         return startPercentRGB;
     }
 
@@ -640,9 +641,9 @@ public class MainController : MonoBehaviour
 
     private int GetPictureIndex()
     {
-        for (int i=0; i<cpp.pictures.Length; i++)
+        for (int i=0; i<paintedPicture.pictures.Length; i++)
         {
-            if (cpp.pictures[i] == currentPic)
+            if (paintedPicture.pictures[i] == currentPic)
             {
                 return i;
             }

@@ -75,7 +75,7 @@ public class Tutorial : MonoBehaviour
 			{
 				// The two-colour tutorial needs more than one picture, so single-picture levels
 				// skip it.
-				if (FindObjectOfType<MainController>().cpp.pictures.Length > 1)
+				if (FindObjectOfType<MainController>().paintedPicture.pictures.Length > 1)
 				{
 					currentTutorialProp = tutProps[1];
 				}

@@ -8,7 +8,7 @@ public class GameplayJobTests
 {
     static SpriteRenderer Part(int i)
     {
-        return MainController.Instance.cpp.pictures[i];
+        return MainController.Instance.paintedPicture.pictures[i];
     }
 
     [Fact]
@@ -142,7 +142,7 @@ public class GameplayJobTests
         Engine.Tap("NextLevel");
         Engine.Run(1);
         Assert.Equal(2, SaveManager.currentLevel);
-        Assert.Equal("cherry", MainController.Instance.cpp.levelName);
+        Assert.Equal("cherry", MainController.Instance.paintedPicture.levelName);
     }
 
     // After the ninth level the map; after the last, the map's next page; a saved level past the

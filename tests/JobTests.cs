@@ -122,7 +122,7 @@ public class JobTests
     {
         Play.Level(3, "Stars2", 1);
         Assert.Equal(3, Application.loadedLevel);
-        Assert.Equal("sky", MainController.Instance.cpp.levelName);
+        Assert.Equal("sky", MainController.Instance.paintedPicture.levelName);
         Assert.Contains("MainController/sky(Clone)/Part1: sky1", Engine.Look());
     }
 
@@ -131,7 +131,7 @@ public class JobTests
     {
         Play.Level(3, "Stars2", 1, "Main", 1);
         Engine.Key(KeyCode.KeypadEnter);
-        Assert.Equal(Color.black, MainController.Instance.cpp.pictures[0].color);
+        Assert.Equal(Color.black, MainController.Instance.paintedPicture.pictures[0].color);
         Assert.NotNull(GameObject.Find("Drop(Clone)"));
         Engine.Run(2.5f);
         Assert.Equal(1, GameObject.Find("AddG").transform.localScale.x, 2);

@@ -86,18 +86,18 @@ public class Result : MonoBehaviour
     /// The dial is drawn from half-disc sprites: above 50 percent c_half stays fixed and
     /// c_half_help rotates, at 50 or below c_half rotates over the back half.
     /// </summary>
-    private void UpdateCircle(float percents)
+    private void UpdateCircle(float percent)
     {
-        start_shadow.enabled = percents > 0;
+        start_shadow.enabled = percent > 0;
         // The extra half pieces are shown only between 35 and 65 percent, around the point where
         // the two halves swap.
-        c_half2.enabled = percents < 65 && percents > 35;
-        c_back_half2.enabled = percents < 65 && percents > 35;
-        if (percents >= 100)
+        c_half2.enabled = percent < 65 && percent > 35;
+        c_back_half2.enabled = percent < 65 && percent > 35;
+        if (percent >= 100)
         {
             c_full.enabled = true;
         }
-        else if (percents < 100 && percents > 50)
+        else if (percent < 100 && percent > 50)
         {
             // Above 50 percent the marks move forward in z so they stay in front of the rotated
             // halves.
@@ -112,7 +112,7 @@ public class Result : MonoBehaviour
             c_half_help.enabled = true;
 
             // For example, 75 percent gives -360 * 25 / 100 = -90 degrees.
-            float angle = -360 * (percents - 50) / 100;
+            float angle = -360 * (percent - 50) / 100;
 
             c_half.transform.rotation = Quaternion.Euler(0, 0, 0);
 
@@ -125,7 +125,7 @@ public class Result : MonoBehaviour
                 c_half_help.transform.rotation = Quaternion.Euler(0, 0, angle);
             }
         }
-        else if (percents <= 50 && percents > 0)
+        else if (percent <= 50 && percent > 0)
         {
             c_full.enabled = false;
             c_back_half.enabled = true;
@@ -135,7 +135,7 @@ public class Result : MonoBehaviour
             c_half.enabled = true;
 
             // For example, 25 percent gives 180 * 25 / 50 = 90 degrees; 50 percent gives 0.
-            float angle = 180 * (50 - percents) / 50;
+            float angle = 180 * (50 - percent) / 50;
             if (!withTween)
             {
                 c_half.transform.rotation = Quaternion.Euler(0, 0, angle);
@@ -155,19 +155,19 @@ public class Result : MonoBehaviour
     }
 
     /// <summary>
-    /// per is the final score in percent; pers holds the three star thresholds, lowest first.
+    /// percent is the final score; thresholds holds the three star thresholds, lowest first.
     /// </summary>
-    IEnumerator GetResult(int per, int[] pers)
+    IEnumerator GetResult(int percent, int[] thresholds)
     {
-        percents = pers;
+        percents = thresholds;
 
         // Each mark is rotated clockwise by its share of a full turn, for example 40 percent gives
         // -144 degrees.
-        float angle = -360 * pers[0] / 100.0f;
+        float angle = -360 * thresholds[0] / 100.0f;
         marks[0].transform.rotation = Quaternion.Euler(0, 0, angle);
-        angle = -360 * pers[1] / 100.0f;
+        angle = -360 * thresholds[1] / 100.0f;
         marks[1].transform.rotation = Quaternion.Euler(0, 0, angle);
-        angle = -360 * pers[2] / 100.0f;
+        angle = -360 * thresholds[2] / 100.0f;
         marks[2].transform.rotation = Quaternion.Euler(0, 0, angle);
 
         yield return new WaitForSeconds(1);
@@ -175,34 +175,34 @@ public class Result : MonoBehaviour
         StartCoroutine(ShowStarPlaces());
 
         // A nonzero score starts counting at 2, so a score of 1 or 2 never enters the loop.
-        float tmpRGB = per > 0 ? 2 : 0;
+        float shownPercent = percent > 0 ? 2 : 0;
         float speed = 1;
         SoundManager.Instance.PlaySound(SoundType.Percent);
-        while (tmpRGB < per)
+        while (shownPercent < percent)
         {
             // The wait scales with frame time, so frame rate affects how fast the count runs.
             yield return new WaitForSeconds(0.5f * Time.deltaTime);
 
-            tmpRGB += speed;
-            percentsText.text = (int)tmpRGB + "%";
-            UpdateCircle(tmpRGB);
-            UpdateColor(tmpRGB);
-            UpdateStars(tmpRGB);
+            shownPercent += speed;
+            percentsText.text = (int)shownPercent + "%";
+            UpdateCircle(shownPercent);
+            UpdateColor(shownPercent);
+            UpdateStars(shownPercent);
 
             // Counting slows from 0.5 to 0.2 per step once the first threshold is reached, so the
-            // last shown value can pass per by up to one step.
-            speed = tmpRGB >= pers[0] ? 0.2f : 0.5f;
+            // last shown value can pass percent by up to one step.
+            speed = shownPercent >= thresholds[0] ? 0.2f : 0.5f;
         }
 
         SoundManager.Instance.StopSound(SoundType.Percent);
 
-        controller.ShowNavigationButtons(per >= pers[0]);
+        controller.ShowNavigationButtons(percent >= thresholds[0]);
 
-        SoundManager.Instance.PlaySound(per >= pers[0] ? SoundType.Win : SoundType.Lose);
+        SoundManager.Instance.PlaySound(percent >= thresholds[0] ? SoundType.Win : SoundType.Lose);
 
         // A perfect score gives one extra hint, only the first time per level, because the medal
         // flag is stored before any awaits.
-        if (per == 100 && !SaveManager.hasMedalForLevel)
+        if (percent == 100 && !SaveManager.hasMedalForLevel)
         {
             SaveManager.hintsCount++;
             SaveManager.SetMedalForLevel();
@@ -282,9 +282,9 @@ public class Result : MonoBehaviour
         yield return new WaitForFixedUpdate();
     }
 
-    public void UpdateResult(int percent, int[] picPers)
+    public void UpdateResult(int percent, int[] thresholds)
     {
-        StartCoroutine(GetResult(percent, picPers));
+        StartCoroutine(GetResult(percent, thresholds));
     }
 
 

@@ -20,7 +20,6 @@ public class Map : MonoBehaviour
 
     public GameObject bgPrefab;
 
-    private GameObject tmpLevel;
     private List<GameObject> objs = new List<GameObject>();
 
 	void Start () 
@@ -75,28 +74,27 @@ public class Map : MonoBehaviour
                 bg.transform.parent = transform;
             }
 
-            tmpLevel = Instantiate(levelPrefab) as GameObject;
-            tmpLevel.transform.localPosition = GetPosForLevel(i);
+            GameObject level = Instantiate(levelPrefab) as GameObject;
+            level.transform.localPosition = GetPosForLevel(i);
             // Position is set before parenting, so it is a world position; it matches the local
             // layout only while the map sits at the origin.
-            tmpLevel.transform.parent = transform;
-            tmpLevel.name = "Level_" + (i+1);
+            level.transform.parent = transform;
+            level.name = "Level_" + (i+1);
 
-            tmpLevel.GetComponent<LevelButton>().UpdateLevel(i + 1);
-            tmpLevel.transform.localScale = Vector3.zero;
-            tmpLevel.transform.localScale = new Vector3(levelScale, levelScale, 1);
-            objs.Add(tmpLevel);
+            level.GetComponent<LevelButton>().UpdateLevel(i + 1);
+            level.transform.localScale = new Vector3(levelScale, levelScale, 1);
+            objs.Add(level);
         }
     }
 
-    private Vector3 GetPosForLevel(int ind)
+    private Vector3 GetPosForLevel(int index)
     {
         // Lays out nine levels per page in a 3x3 grid: index 13 is on page 1, in column 1, row 1.
-        int page = ind%9;
-        int x = page % 3;
-        int y = page / 3;
+        int place = index%9;
+        int x = place % 3;
+        int y = place / 3;
 
-        return startPos + new Vector3(x * delay, -y * delay, 0) + new Vector3((ind / 9) * 6, 0, 0);
+        return startPos + new Vector3(x * delay, -y * delay, 0) + new Vector3((index / 9) * 6, 0, 0);
     }
 
     public void UpdateHintsCount()

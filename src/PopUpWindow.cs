@@ -116,9 +116,9 @@ public class PopUpWindow : MonoBehaviour
     /// <summary>
     /// Closing sets x and y scale to zero, which SetActivePage reads as the closed state.
     /// </summary>
-    public void PopDown(bool forceOpen = true)
+    public void PopDown(bool forceClose = true)
     {
-        if (forceOpen)
+        if (forceClose)
         {
             panel.transform.localScale = new Vector3(0, 0, 1);
             shadow.color = new Color(0, 0, 0, 0);

@@ -114,32 +114,32 @@ public class Tutorial : MonoBehaviour
 		}
 	}
 
-	public void SetFlag(TutorialFlagType tft)
+	public void SetFlag(TutorialFlagType flag)
 	{
 		// Side effects run only the first time each flag is set after FillDictionary. Calling this
 		// before StartTutorial throws.
-		if (!flags[tft])
+		if (!flags[flag])
 		{
-			AfterFlagAction(tft);
+			AfterFlagAction(flag);
 		}
-		flags[tft] = true;
+		flags[flag] = true;
 	}
 
-	private void AfterFlagAction(TutorialFlagType tft)
+	private void AfterFlagAction(TutorialFlagType flag)
 	{
-		if (tft == TutorialFlagType.PushedStart && TutorialNow() == TutorialType.Main)
+		if (flag == TutorialFlagType.PushedStart && TutorialNow() == TutorialType.Main)
 		{
 			// Slides buttons[2] left and buttons[3]'s parent right by 1.2 units over 0.5 s,
 			// relative to their current positions.
 			HOTween.To(buttons[2].transform, 0.5f, "localPosition", buttons[2].transform.localPosition + new Vector3(-1.2f, 0, 0));
 			HOTween.To(buttons[3].transform.parent, 0.5f, "localPosition", buttons[3].transform.parent.localPosition + new Vector3(1.2f, 0, 0));
 		}
-		if (tft == TutorialFlagType.PushedPlus && TutorialNow() == TutorialType.Main)
+		if (flag == TutorialFlagType.PushedPlus && TutorialNow() == TutorialType.Main)
 		{
 			buttons[0].Appear(true);
 			buttons[1].Appear(true);
 		}
-		else if (tft == TutorialFlagType.PushedChangePart && TutorialNow() == TutorialType.TwoColors)
+		else if (flag == TutorialFlagType.PushedChangePart && TutorialNow() == TutorialType.TwoColors)
 		{
 			FindObjectOfType<MainController>().ShowPlusButtons(true);
 		}
@@ -148,9 +148,9 @@ public class Tutorial : MonoBehaviour
 	private void FillDictionary()
 	{
 		flags.Clear();
-		foreach (var tft in System.Enum.GetValues(typeof(TutorialFlagType)))
+		foreach (TutorialFlagType flag in System.Enum.GetValues(typeof(TutorialFlagType)))
 		{
-			flags.Add((TutorialFlagType)tft, false);
+			flags.Add(flag, false);
 		}
 	}
 
